@@ -101,6 +101,7 @@ namespace SMEVService
                     _logger.LogInformation("Create config file...");
                     // Путь к файлу конфигурации
                     var pathConfig = "app_config.json";
+                    System.IO.File.WriteAllText(pathConfig, System.Text.Json.JsonSerializer.Serialize(_smevConfig.CurrentValue));
 
                     _logger.LogInformation("Starting app...");
 
